@@ -356,7 +356,7 @@ public class GameController : NetworkBehaviour {
 				}
 
 
-				musicPlayer.volume = Mathf.Clamp(musicPlayer.volume, 0.0f, maxVol);
+				musicPlayer.volume = Mathf.Clamp(musicVol, 0.0f, maxVol);
 
 			}
 		}

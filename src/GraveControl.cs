@@ -18,7 +18,28 @@ public class GraveControl : NetworkBehaviour {
 	}
 	
 	void Update () {
-		
+		if (wiggleTime > 0)
+		{
+			wiggleTime -= 1 * (Time.deltaTime * 60);
+			wiggleCycle += 1 * (Time.deltaTime * 60);
+			xScale = 1 + Mathf.Sin(wiggleCycle) * 0.1f * wiggleTime / 20;
+			yScale = 1 - Mathf.Sin(wiggleCycle) * 0.1f * wiggleTime / 20;
+			transform.localScale = new Vector3(orScale.x * xScale, orScale.y * yScale, orScale.z);
+			if (wiggleTime <= 0) { transform.localScale = orScale; }
+		}
+	}
+
+	public void getKicked()
+	{
+		hp--;
+		wiggleTime = 20;
+		wiggleCycle = 0;
+		if (hp <= 0) { RpcDestroyed(); }
+	}
+
+	public void repairGrave()
+	{
+		hp = 15;
 	}
 	[ClientRpc]
 	void RpcDestroyed()

@@ -75,7 +75,7 @@ public class Hooligan_HyperControl : EnemyClass {
 				if (!agent.isStopped) {
 					isWalking = true;
 				}
-				if (slurpTime > 0 && slurpTime<=0) {
+				if (slurpTime > 0 && --slurpTime<=0) {
 					drink = true;
 					slurpTime = 480;
 					anim.Play ("Hooligan_Drink", 0, 0);

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class NetworkControl : MonoBehaviour {
+	public string username = "Player";
+}
