@@ -8,6 +8,7 @@ using UnityEngine.SceneManagement;
 
 int seconds = args.Length > 0 ? int.Parse(args[0]) : 60;
 var clips = new Dictionary<GameObject, int>();
+var seen = new HashSet<GameObject>();
 SceneBuilder.Register();
 SceneManager.LoadScene("Scene_Lobby");
 Engine.Frame();
@@ -17,6 +18,8 @@ for (int frame = 1; frame <= seconds * 60 && !Engine.quit; frame++)
 {
     foreach (var enemy in GameObject.FindGameObjectsWithTag("Enemy")) Animate(enemy, frame);
     Engine.Frame();
+    foreach (var enemy in GameObject.FindGameObjectsWithTag("Enemy"))
+        if (seen.Add(enemy)) Console.WriteLine($"      {enemy.name} spawned at {enemy.transform.position}");
     var hud = GameObject.Find("HUDControl").GetComponent<HUDControl>();
     if (frame % 60 == 0)
         Console.WriteLine($"{frame / 60,4}s  {hud.waveCount.text}  enemies left {hud.enemyCount.text}  graves standing {GameObject.FindGameObjectsWithTag("Grave").Length}  enemies standing {GameObject.FindGameObjectsWithTag("Enemy").Length}");
@@ -26,6 +29,7 @@ for (int frame = 1; frame <= seconds * 60 && !Engine.quit; frame++)
         for (int i = 0; i < hud.gameControl.GetComponent<GameController>().playerCount; i++)
             Console.WriteLine($"  {hud.playerNames[i].text}  doots {hud.dootCounts[i].text}  kills {hud.killCounts[i].text}  slaps {hud.slapCounts[i].text}");
     }
+    if (!hud.results && results) Console.WriteLine($"NEXT ROUND: graves standing {GameObject.FindGameObjectsWithTag("Grave").Length}");
     results = hud.results;
 }
 

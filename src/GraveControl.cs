@@ -25,7 +25,6 @@ public class GraveControl : NetworkBehaviour {
 			xScale = 1 + Mathf.Sin(wiggleCycle) * 0.1f * wiggleTime / 20;
 			yScale = 1 - Mathf.Sin(wiggleCycle) * 0.1f * wiggleTime / 20;
 			transform.localScale = new Vector3(orScale.x * xScale, orScale.y * yScale, orScale.z);
-			if (wiggleTime <= 0) { transform.localScale = orScale; }
 		}
 	}
 
