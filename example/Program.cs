@@ -18,11 +18,12 @@ for (int frame = 1; frame <= seconds * 60 && !Engine.quit; frame++)
 {
     foreach (var enemy in GameObject.FindGameObjectsWithTag("Enemy")) Animate(enemy, frame);
     Engine.Frame();
-    foreach (var enemy in GameObject.FindGameObjectsWithTag("Enemy"))
+    var standing = GameObject.FindGameObjectsWithTag("Enemy");
+    foreach (var enemy in standing)
         if (seen.Add(enemy)) Console.WriteLine($"      {enemy.name} spawned at {enemy.transform.position}");
     var hud = GameObject.Find("HUDControl").GetComponent<HUDControl>();
     if (frame % 60 == 0)
-        Console.WriteLine($"{frame / 60,4}s  {hud.waveCount.text}  enemies left {hud.enemyCount.text}  graves standing {GameObject.FindGameObjectsWithTag("Grave").Length}  enemies standing {GameObject.FindGameObjectsWithTag("Enemy").Length}");
+        Console.WriteLine($"{frame / 60,4}s  {hud.waveCount.text}  enemies left {hud.enemyCount.text}  graves standing {GameObject.FindGameObjectsWithTag("Grave").Length}  enemies standing {standing.Length}");
     if (hud.results && !results)
     {
         Console.WriteLine($"RESULTS: {hud.wavesSurvived.text}");

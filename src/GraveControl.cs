@@ -22,8 +22,9 @@ public class GraveControl : NetworkBehaviour {
 		{
 			wiggleTime -= 1 * (Time.deltaTime * 60);
 			wiggleCycle += 1 * (Time.deltaTime * 60);
-			xScale = 1 + Mathf.Sin(wiggleCycle) * 0.1f * wiggleTime / 20;
-			yScale = 1 - Mathf.Sin(wiggleCycle) * 0.1f * wiggleTime / 20;
+			float wiggle = Mathf.Sin(wiggleCycle) * 0.1f * wiggleTime / 20;
+			xScale = 1 + wiggle;
+			yScale = 1 - wiggle;
 			transform.localScale = new Vector3(orScale.x * xScale, orScale.y * yScale, orScale.z);
 		}
 	}
