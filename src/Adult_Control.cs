@@ -54,8 +54,8 @@ public class Adult_Control : EnemyClass
                 Destroy(gameObject);
             }
 
-            // The current target has died, so pick a new one.
-            if (graveTarg.GetComponent<PlayerControl>().dead == true)
+            // The current target has died or left, so pick a new one.
+            if (graveTarg.Equals(null) || graveTarg.GetComponent<PlayerControl>().dead == true)
             {
                 findTarget();
                 isWalking = false;
@@ -177,6 +177,7 @@ public class Adult_Control : EnemyClass
                 agent.isStopped = true;
                 agent.enabled = false;
                 Networkstunned = true;
+                stunTime = 10 * 60;
                 rigidBody.freezeRotation = false;
                 gameObject.layer = 13;
                 anim.Play("Hooligan_Stun");
@@ -218,6 +219,7 @@ public class Adult_Control : EnemyClass
                     agent.isStopped = true;
                     agent.enabled = false;
                     Networkstunned = true;
+                    stunTime = 10 * 60;
                     rigidBody.freezeRotation = false;
                     gameObject.layer = 13;
                     anim.Play("Hooligan_Stun");
@@ -273,6 +275,7 @@ public class Adult_Control : EnemyClass
                 agent.enabled = false;
                 gameObject.layer = 13;
                 Networkstunned = true;
+                stunTime = 10 * 60;
                 rigidBody.freezeRotation = false;
                 anim.Play("Hooligan_Stun");
                 RpcDisableCol();
@@ -313,7 +316,7 @@ public class Adult_Control : EnemyClass
     void OnTriggerEnter(Collider col)
     {
         // Explosions stun whatever the slap count, for 600 units of stunTime.
-        if (col.transform.tag == "Explosion")
+        if (col.transform.tag == "Explosion" && isServer)
         {
             if (!stunned)
             {

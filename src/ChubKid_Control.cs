@@ -362,7 +362,7 @@ public class ChubKid_Control : EnemyClass {
 	}
 	
 	void OnTriggerEnter(Collider col) {
-		if (col.transform.tag == "Explosion") {
+		if (col.transform.tag == "Explosion" && isServer) {
 			if (!stunned) {
 				agent.isStopped = true;
 				agent.enabled = false;

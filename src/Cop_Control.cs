@@ -69,8 +69,9 @@ public class Cop_Control : EnemyClass {
 
             }
 
-            // A dead target is swapped for a new random player before the chase step below.
-            if (graveTarg.GetComponent<PlayerControl>().dead)
+            // A dead or departed target is swapped for a new random player before the chase step
+            // below.
+            if (graveTarg.Equals(null) || graveTarg.GetComponent<PlayerControl>().dead)
             {
                 findTarget();
                 isWalking = false;
@@ -221,6 +222,7 @@ public class Cop_Control : EnemyClass {
                     agent.enabled = false;
 
                     stunned = true;
+                    stunTime = 60 * 10;
                     rigidBody.freezeRotation = false;
                     gameObject.layer = 13;
 
@@ -307,6 +309,7 @@ public class Cop_Control : EnemyClass {
                 gameObject.layer = 13;
 
                 stunned = true;
+                stunTime = 60 * 10;
                 rigidBody.freezeRotation = false;
 
                 anim.Play("Hooligan_Stun");
@@ -340,7 +343,7 @@ public class Cop_Control : EnemyClass {
 
     void OnTriggerEnter(Collider col)
     {
-        if (col.transform.tag == "Explosion")
+        if (col.transform.tag == "Explosion" && isServer)
         {
             if (!stunned)
             {

@@ -525,6 +525,7 @@ public class GameController : NetworkBehaviour {
 			playerList.AddRange(GameObject.FindGameObjectsWithTag("Player"));
 			foreach(GameObject player in playerList) {
 				player.GetComponent<PlayerControl>().gameRestart(i);
+				i++;
 			}
 
 			musicPlayer.volume = PlayerPrefs.GetFloat("MusicVolume");
@@ -646,15 +647,15 @@ public class GameController : NetworkBehaviour {
 	}
 
 	/// <summary>
-	/// The host calls StopHost and then sends RpcStopServer so clients leave too. Either way this
+	/// The host sends RpcStopServer so clients leave too, and then calls StopHost. Either way this
 	/// peer then loads the lobby scene.
 	/// </summary>
 	public void disconnectFrom() {
 		if(!isServer) {
 			NetworkManager.singleton.StopClient();
 		} else {
-			NetworkManager.singleton.StopHost();
 			RpcStopServer();
+			NetworkManager.singleton.StopHost();
 		}
 
 		SceneManager.LoadScene("Scene_Lobby");

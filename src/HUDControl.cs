@@ -201,11 +201,14 @@ public class HUDControl : MonoBehaviour
     }
 
     /// <summary>
-    /// Only hides the menu and relocks the cursor; players' menu flags stay true until Cancel is
-    /// pressed again.
+    /// Hides the menu, clears the players' menu flags and relocks the cursor, as Cancel does.
     /// </summary>
     public void resumeGame()
     {
+        foreach (GameObject gm in playerList)
+        {
+            gm.GetComponent<PlayerControl>().menu = false;
+        }
         pauseGroup.SetActive(false);
         isMenu = false;
         Cursor.visible = false;

@@ -243,7 +243,7 @@ public class Hooligan_Control : EnemyClass {
 	}
 
 	void OnTriggerEnter (Collider col){
-		if (col.transform.tag == "Explosion")
+		if (col.transform.tag == "Explosion" && isServer)
 		{
 			if (stunned == false) 
 			{

@@ -66,6 +66,7 @@ public class MenuControl : NetworkBehaviour {
         else
         {
             runToggle.isOn = true;
+            alwaysRun = true;
         }
     }
 
@@ -73,7 +74,7 @@ public class MenuControl : NetworkBehaviour {
     {
         // Looked up by name each frame until found, so the menu still works if the manager object
         // appears after Start.
-        if(manager == null)
+        if(manager == null && GameObject.Find("Network_Manager") != null)
         {
             manager = GameObject.Find("Network_Manager").GetComponent<NetworkManager_Custom>();
         }
@@ -168,8 +169,8 @@ public class MenuControl : NetworkBehaviour {
 
     public void updateRun()
     {
-        // The private alwaysRun flag starts false on each run and is not read from PlayerPrefs, so
-        // the first call always stores 1, whatever the toggle shows.
+        // The private alwaysRun flag starts as the saved setting, so each call flips what the toggle
+        // shows.
         if(alwaysRun == false)
         {
             alwaysRun = true;

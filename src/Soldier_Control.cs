@@ -68,7 +68,8 @@ public class Soldier_Control : EnemyClass
                     fireCD -= 1 * (Time.deltaTime * 60); // Update fireCD
                 }
 
-                agent.destination = graveTarg.transform.position;
+                if (!graveTarg.Equals(null))
+                    agent.destination = graveTarg.transform.position;
             }
 
             if (fireCD <= 0)
@@ -83,6 +84,9 @@ public class Soldier_Control : EnemyClass
 
             if (isKicking == true)
             {
+                // A shoot target that has left is swapped for another player.
+                if (shootTarg.Equals(null))
+                    findShootTarget();
                 // Turns half the remaining angle each frame. The target is flattened to his own
                 // height so he only turns around the vertical axis.
                 transform.rotation = Quaternion.Slerp(transform.rotation,Quaternion.LookRotation((new Vector3(shootTarg.transform.position.x,transform.position.y,shootTarg.transform.position.z) - transform.position).normalized),0.5f);
@@ -199,6 +203,7 @@ public class Soldier_Control : EnemyClass
                     agent.isStopped = true;
                     agent.enabled = false;
                     stunned = true;
+                    stunTime = 600;
                     rigidBody.freezeRotation = false;
 
                     gameObject.layer = 13;
@@ -292,6 +297,7 @@ public class Soldier_Control : EnemyClass
                 gameObject.layer = 13;
 
                 stunned = true;
+                stunTime = 600;
                 rigidBody.freezeRotation = false;
                 anim.Play("Hooligan_Stun");
 
@@ -327,7 +333,7 @@ public class Soldier_Control : EnemyClass
 
     private void OnTriggerEnter(Collider col)
     {
-        if (col.transform.tag == "Explosion")
+        if (col.transform.tag == "Explosion" && isServer)
         {
             if (stunned == false)
             {
@@ -409,6 +415,7 @@ public class Soldier_Control : EnemyClass
                 agent.isStopped = true;
                 agent.enabled = false;
                 stunned = true;
+                stunTime = 600;
                 rigidBody.freezeRotation = false;
 
                 gameObject.layer = 13;

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.AI;
 using Xunit;
@@ -193,5 +194,31 @@ public class EnemyTests
         Assert.Equal(0, Game.Count("Rocket"));
         s.SendMessage("fireZook");
         Assert.Equal(1, Game.Count("Rocket"));
+    }
+
+    [Fact]
+    public void AdultCopAndSoldierGetUpAfter600GroundedFramesFromSlapAndThrownEnemyStuns()
+    {
+        Host();
+        EnemyClass[] Three(float z) => new EnemyClass[] {
+            Game.Spawn<Adult_Control>("Enemy_Dad", new Vector3(-40, 0, z)),
+            Game.Spawn<Cop_Control>("Cop", new Vector3(-30, 0, z)),
+            Game.Spawn<Soldier_Control>("Soldier", new Vector3(-20, 0, z)) };
+        var slapped = Three(-60);
+        var struck = Three(-70);
+        var thrown = Game.Spawn<Hooligan_Control>("Hooligan_Basic", new Vector3(20, 0, 60));
+        Game.Run(1);
+        thrown.GetComponent<Rigidbody>().velocity = new Vector3(5, 0, 0);
+        var hit = new Collision { gameObject = thrown.gameObject, contacts = new[] { new ContactPoint() } };
+        foreach (var e in slapped)
+            for (int i = 0; i < 10; i++) e.gameObject.SendMessage("getSlapped", Vector3.forward);
+        foreach (var e in struck) e.gameObject.SendMessage("OnCollisionEnter", hit);
+        var all = slapped.Concat(struck).ToArray();
+        Assert.All(all, e => Assert.True(e.stunned));
+        Game.Run(599);
+        Assert.All(all, e => Assert.True(e.stunned));
+        Game.Run(1);
+        Assert.All(all, e => Assert.False(e.stunned));
+        Assert.All(all, e => Assert.True(Plays(e, "Hooligan_Idle")));
     }
 }

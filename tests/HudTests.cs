@@ -75,7 +75,7 @@ public class HudTests
     }
 
     [Fact]
-    public void CancelPausesThePlayersAndPressingAgainResumes()
+    public void CancelPausesThePlayersAndPressingAgainOrTheResumeButtonResumes()
     {
         Game.Solo();
         Cursor.visible = false;
@@ -86,6 +86,12 @@ public class HudTests
         Assert.True(Cursor.visible);
         Assert.Equal(CursorLockMode.None, Cursor.lockState);
         Assert.True(Game.Hud.pauseGroup.activeSelf);
+        Game.Hud.resumeGame();
+        Assert.False(Game.Player.menu);
+        Assert.False(Game.Hud.pauseGroup.activeSelf);
+        Engine.Press("Cancel");
+        Game.Run(1);
+        Assert.True(Game.Player.menu);
         Engine.Press("Cancel");
         Game.Run(1);
         Assert.False(Game.Player.menu);
