@@ -94,7 +94,7 @@ public class Adult_Control : EnemyClass
                         agent.enabled = true;
                         gameObject.layer = 9;
                         agent.isStopped = false;
-                        Networkstunned = false;
+                        stunned = false;
                         rigidBody.freezeRotation = true;
                         anim.Play("Hooligan_Idle");
                         isKicking = false;
@@ -176,7 +176,7 @@ public class Adult_Control : EnemyClass
             {
                 agent.isStopped = true;
                 agent.enabled = false;
-                Networkstunned = true;
+                stunned = true;
                 stunTime = 10 * 60;
                 rigidBody.freezeRotation = false;
                 gameObject.layer = 13;
@@ -218,7 +218,7 @@ public class Adult_Control : EnemyClass
                 {
                     agent.isStopped = true;
                     agent.enabled = false;
-                    Networkstunned = true;
+                    stunned = true;
                     stunTime = 10 * 60;
                     rigidBody.freezeRotation = false;
                     gameObject.layer = 13;
@@ -274,7 +274,7 @@ public class Adult_Control : EnemyClass
                 agent.isStopped = true;
                 agent.enabled = false;
                 gameObject.layer = 13;
-                Networkstunned = true;
+                stunned = true;
                 stunTime = 10 * 60;
                 rigidBody.freezeRotation = false;
                 anim.Play("Hooligan_Stun");
@@ -322,7 +322,7 @@ public class Adult_Control : EnemyClass
             {
                 agent.isStopped = true;
                 agent.enabled = false;
-                Networkstunned = true;
+                stunned = true;
                 gameObject.layer = 13;
                 rigidBody.freezeRotation = false;
                 anim.Play("Hooligan_Stun");

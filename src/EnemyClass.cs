@@ -9,8 +9,6 @@ public class EnemyClass : NetworkBehaviour
     [SyncVar()]
     public bool stunned;//make these sharable :0
 
-    public bool Networkstunned { get { return stunned; } set { stunned = value; } }
-
     /// <summary>
     /// -1 means no thrower; otherwise an index into kills.
     /// </summary>
