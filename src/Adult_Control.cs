@@ -48,8 +48,7 @@ public class Adult_Control : EnemyClass
             {
                 dead = true;
                 Instantiate(Resources.Load("Effects/Particles_Enemy_Death") as GameObject, transform.position, Quaternion.Euler(Vector3.zero));
-                GameController gc = GameObject.Find("GameControl").GetComponent<GameController>();
-                gc.enemyCount = gc.enemyCount - 1;
+                GameObject.Find("GameControl").GetComponent<GameController>().enemyCount -= 1;
                 RpcDestroy();
                 Destroy(gameObject);
             }
@@ -291,8 +290,7 @@ public class Adult_Control : EnemyClass
         if (col.transform.tag == "OOB" && isServer && stunned && !dead)
         {
             Instantiate(Resources.Load("Effects/Particles_Enemy_Death") as GameObject, transform.position, Quaternion.Euler(Vector3.zero));
-            GameController gc = GameObject.Find("GameControl").GetComponent<GameController>();
-            gc.enemyCount = gc.enemyCount - 1;
+            GameObject.Find("GameControl").GetComponent<GameController>().enemyCount -= 1;
             if (thrownBy != -1) { GameObject.Find("GameControl").GetComponent<GameController>().kills[thrownBy] += 1; }
             RpcDestroy();
             Destroy(gameObject);

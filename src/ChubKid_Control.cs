@@ -39,8 +39,7 @@ public class ChubKid_Control : EnemyClass {
 			// dead flag stops the flee check below from decrementing enemyCount a second time.
 			if (transform.position.y < -4 && !dead) {
 				Instantiate(Resources.Load("Effects/Particles_Enemy_Death") as GameObject, transform.position, Quaternion.Euler(Vector3.zero));
-				GameController gControl = GameObject.Find ("GameControl").GetComponent <GameController>();
-				gControl.enemyCount = gControl.enemyCount - 1;
+				GameObject.Find ("GameControl").GetComponent <GameController>().enemyCount -= 1;
 				RpcDestroy();
 				Destroy(gameObject);
 				dead = true;
@@ -49,8 +48,7 @@ public class ChubKid_Control : EnemyClass {
 				// Reaching the spawn point removes the enemy from the count with no kill credited.
 				if ((transform.position - agent.destination).magnitude < 1 && !dead) {
 					dead = true;
-					GameController gControl = GameObject.Find ("GameControl").GetComponent <GameController>();
-					gControl.enemyCount = gControl.enemyCount - 1;
+					GameObject.Find ("GameControl").GetComponent <GameController>().enemyCount -= 1;
 					RpcDestroy();
 					Destroy(gameObject);
 				}
@@ -341,8 +339,7 @@ public class ChubKid_Control : EnemyClass {
 			if (isServer) {
 				if (stunned && !dead) {
 					Instantiate(Resources.Load("Effects/Particles_Enemy_Death") as GameObject, transform.position, Quaternion.Euler(Vector3.zero));
-					GameController gControl = GameObject.Find ("GameControl").GetComponent <GameController>();
-					gControl.enemyCount = gControl.enemyCount - 1;
+					GameObject.Find ("GameControl").GetComponent <GameController>().enemyCount -= 1;
 					// A thrownBy value of -1 means nobody threw it, so no kill is credited.
 					if (thrownBy != -1) {
 						GameObject.Find ("GameControl").GetComponent <GameController>().kills[thrownBy] ++;

@@ -328,8 +328,7 @@ public class Cop_Control : EnemyClass {
         if (col.transform.tag == "OOB" && isServer && stunned && !dead)
         {
             Instantiate(Resources.Load("Effects/Particles_Enemy_Death") as GameObject, transform.position, Quaternion.Euler(Vector3.zero));
-            GameController gc = GameObject.Find("GameControl").GetComponent<GameController>();
-            gc.enemyCount -= 1;
+            GameObject.Find("GameControl").GetComponent<GameController>().enemyCount -= 1;
             // -1 means nobody threw it, so no kill is credited.
             if (thrownBy != -1)
             {

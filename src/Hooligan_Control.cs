@@ -42,8 +42,7 @@ public class Hooligan_Control : EnemyClass {
 			if (transform.position.y < -4 && !dead)
 			{
 				Instantiate(Resources.Load("Effects/Particles_Enemy_Death") as GameObject, transform.position, Quaternion.Euler(Vector3.zero));
-				GameController gc = GameObject.Find("GameControl").GetComponent<GameController>();
-				gc.enemyCount = gc.enemyCount - 1;
+				GameObject.Find("GameControl").GetComponent<GameController>().enemyCount -= 1;
 				RpcDestroy();
 				Destroy(this.gameObject);
 				// Destroy takes effect at frame end; this flag stops a second enemyCount decrement
@@ -232,8 +231,7 @@ public class Hooligan_Control : EnemyClass {
 		if (col.transform.tag == "OOB" && isServer && stunned == true && dead == false)
 		{
 			Instantiate(Resources.Load("Effects/Particles_Enemy_Death") as GameObject, transform.position, Quaternion.Euler(Vector3.zero));
-			GameController gc = GameObject.Find("GameControl").GetComponent<GameController>();
-			gc.enemyCount = gc.enemyCount - 1;
+			GameObject.Find("GameControl").GetComponent<GameController>().enemyCount -= 1;
 			if (thrownBy != -1) 
 			{GameObject.Find("GameControl").GetComponent<GameController>().kills[thrownBy] += 1;}
 			RpcDestroy();

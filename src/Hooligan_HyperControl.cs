@@ -57,8 +57,7 @@ public class Hooligan_HyperControl : EnemyClass {
 			//Checks if it is in the void
 			if (transform.position.y < -4f && !dead) {
 				Instantiate (Resources.Load ("Effects/Particles_Enemy_Death") as GameObject, transform.position, Quaternion.Euler (Vector3.zero));
-				GameController gameControll5 = GameObject.Find ("GameControl").GetComponent<GameController> ();
-				gameControll5.enemyCount = gameControll5.enemyCount - 1;
+				GameObject.Find ("GameControl").GetComponent<GameController> ().enemyCount -= 1;
 				RpcDestroy ();
 				Destroy (gameObject);
 				// Destroy takes effect at the end of the frame, so this flag stops a second
@@ -236,8 +235,7 @@ public class Hooligan_HyperControl : EnemyClass {
 		// Out-of-bounds volumes only kill it while it is stunned.
 		if (col.transform.tag == "OOB" && isServer && stunned && !dead) {
 			Instantiate (Resources.Load ("Effects/Particles_Enemy_Death") as GameObject, transform.position, Quaternion.Euler (Vector3.zero));
-			GameController gameControll4 = GameObject.Find ("GameControl").GetComponent<GameController> ();
-			gameControll4.enemyCount = gameControll4.enemyCount - 1;
+			GameObject.Find ("GameControl").GetComponent<GameController> ().enemyCount -= 1;
 			// -1 means nobody threw it, so nobody is credited with the kill.
 			if (thrownBy != -1) {
 				GameObject.Find ("GameControl").GetComponent<GameController> ().kills [thrownBy]++;

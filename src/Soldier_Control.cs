@@ -44,8 +44,7 @@ public class Soldier_Control : EnemyClass
             if (transform.position.y < -4 && !dead)
             {
                 Instantiate(Resources.Load("Effects/Particles_Enemy_Death") as GameObject, transform.position, Quaternion.Euler(Vector3.zero));
-                GameController gController = GameObject.Find("GameControl").GetComponent<GameController>();
-                gController.enemyCount = gController.enemyCount - 1;
+                GameObject.Find("GameControl").GetComponent<GameController>().enemyCount -= 1;
                 RpcDestroy();
                 Destroy(gameObject);
                 dead = true;
@@ -318,8 +317,7 @@ public class Soldier_Control : EnemyClass
             if (stunned && !dead)
             {
                 Instantiate(Resources.Load("Effects/Particles_Enemy_Death") as GameObject, transform.position, Quaternion.Euler(Vector3.zero));
-                GameController gController = GameObject.Find("GameControl").GetComponent<GameController>();
-                gController.enemyCount = gController.enemyCount - 1;
+                GameObject.Find("GameControl").GetComponent<GameController>().enemyCount -= 1;
                 if (thrownBy != -1)
                 {
                     GameObject.Find("GameControl").GetComponent<GameController>().kills[thrownBy] += 1;
