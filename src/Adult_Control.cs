@@ -123,7 +123,7 @@ public class Adult_Control : EnemyClass
                         // Aim uses the target's position at this enemy's own height, so it only
                         // turns about the vertical axis. Each frame it closes half of the
                         // remaining angle.
-                        transform.rotation = Quaternion.Slerp(transform.rotation, Quaternion.LookRotation((new Vector3(graveTarg.transform.position.x, transform.position.y, graveTarg.transform.position.z) - transform.position).normalized), 0.5f * 1f);
+                        transform.rotation = Quaternion.Slerp(transform.rotation, Quaternion.LookRotation((new Vector3(graveTarg.transform.position.x, transform.position.y, graveTarg.transform.position.z) - transform.position).normalized), 0.5f);
                     }
                     else
                     {

@@ -379,8 +379,7 @@ public class ChubKid_Control : EnemyClass {
 	void castKick() {
 		RaycastHit hit;
 		// The ray reaches 3 units forward and can hit any layer.
-		bool mhm = Physics.Raycast(transform.position,transform.forward,out hit, 3);
-		if (isServer && mhm) {
+		if (isServer && Physics.Raycast(transform.position,transform.forward,out hit, 3)) {
 			if (hit.transform.gameObject.tag == "Grave") {
 				hit.transform.gameObject.GetComponent <GraveControl>().getKicked();
 			}

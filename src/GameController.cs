@@ -550,7 +550,7 @@ public class GameController : NetworkBehaviour {
 			// From wave 2 on there is a coin flip, because integer Random.Range(0, 2) returns 0 or
 			// 1. On heads, the hyper and chubby types join the pool.
 			if(wave >= 2)
-			if(Mathf.RoundToInt(Random.Range (0, 2)) >= 1)
+			if(Random.Range (0, 2) >= 1)
 			{
 				enemyList.Add(Resources.Load("Prefabs/Hooligan_Hyper") as GameObject);
 				enemyList.Add(Resources.Load("Prefabs/Hooligan_Chubby") as GameObject);

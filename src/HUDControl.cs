@@ -91,10 +91,10 @@ public class HUDControl : MonoBehaviour
         {
             // Eases the shown health halfway toward healthTo per 60 Hz frame, scaled by deltaTime;
             // within 0.2 it snaps so the easing ends.
-            healthDisp += ((float)healthTo - healthDisp) * 0.5f * (Time.deltaTime * 60);
+            healthDisp += (healthTo - healthDisp) * 0.5f * (Time.deltaTime * 60);
         } else
         {
-            healthDisp = (float)healthTo;
+            healthDisp = healthTo;
         }
         healthGroup.transform.position = healthPos + new Vector2(0, healthY);
         calciumGroup.transform.position = calciumPos + new Vector2(0, calciumY);

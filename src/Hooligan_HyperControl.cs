@@ -180,7 +180,7 @@ public class Hooligan_HyperControl : EnemyClass {
 			// Rounding a value in 0..Count-0.6 gives an index in 0..Count-1. With 3 graves, 0..2.4
 			// rounds to 0, 1 or 2, and the last index gets a narrower share. With 1 grave it is
 			// always 0.
-			graveTarg = graveList [Mathf.RoundToInt(Random.Range (0f, (float)graveList.Count -0.6f))].gameObject;
+			graveTarg = graveList [Mathf.RoundToInt(Random.Range (0f, graveList.Count -0.6f))].gameObject;
 			agent.destination = graveTarg.transform.position;
 			agent.isStopped = false;
 		}
