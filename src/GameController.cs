@@ -90,7 +90,6 @@ public class GameController : NetworkBehaviour {
 		spawnerList = new List <GameObject>();
 
 		List <GameObject> graveList = new List <GameObject>();
-		List <string> graveEpitaphs = new List <string>(epitaphs);
 		graveList.AddRange(GameObject.FindGameObjectsWithTag("Grave"));
 
 		musicPlayer.volume = PlayerPrefs.GetFloat("MusicVolume");
@@ -99,15 +98,13 @@ public class GameController : NetworkBehaviour {
 		//Start playing the prelim music.
 		musicPlayer.Play();
 
-		graveEpitaphs = epitaphs;
-
 		if(graveList.Count > 0) {
 			foreach(GameObject obj in graveList) {
 				// Random.Range with floats can return its upper bound, so the top is Count - 0.6
 				// to keep the rounded index at most Count - 1. With 5 epitaphs, 0..4.4 rounds to
 				// 0..4. The list must hold at least one entry.
-				int increment = Mathf.RoundToInt(Random.Range (0.0f, graveEpitaphs.Count - 0.6f));
-				string greet = graveEpitaphs[increment].Replace('$', '\n');
+				int index = Mathf.RoundToInt(Random.Range (0.0f, epitaphs.Count - 0.6f));
+				string greet = epitaphs[index].Replace('$', '\n');
 				obj.GetComponentInChildren<TextMesh>().text = greet;
 			}
 		}
@@ -472,7 +469,6 @@ public class GameController : NetworkBehaviour {
 			GameObject.Find("HUDControl").GetComponent<HUDControl>().resultsGroup.SetActive(false);
 
 			List <GameObject> graveList2 = new List <GameObject>();
-			List <string> graveEpitaphs = new List <string>(epitaphs);
 			graveList2.AddRange(GameObject.FindGameObjectsWithTag("Grave"));
 
 			musicPlayer.volume = PlayerPrefs.GetFloat("MusicVolume");
@@ -482,12 +478,10 @@ public class GameController : NetworkBehaviour {
 			//Start playing the prelim music.
 			musicPlayer.Play();
 
-			graveEpitaphs = epitaphs;
-
 			if(graveList2.Count > 0) {
 				foreach(GameObject obj in graveList2) {
-					int increment = Mathf.RoundToInt(Random.Range (0.0f, graveEpitaphs.Count - 0.6f));
-					string greet = graveEpitaphs[increment].Replace('$', '\n');
+					int index = Mathf.RoundToInt(Random.Range (0.0f, epitaphs.Count - 0.6f));
+					string greet = epitaphs[index].Replace('$', '\n');
 					obj.GetComponentInChildren<TextMesh>().text = greet;
 				}
 			}
@@ -673,15 +667,12 @@ public class GameController : NetworkBehaviour {
 	public void writeStones() {
 
 		List <GameObject> graveList = new List <GameObject>();
-		List <string> graveEpitaphs = new List <string>(epitaphs);
 		graveList.AddRange(GameObject.FindGameObjectsWithTag("Grave"));
 
 		if(graveList.Count > 0) {
-			graveEpitaphs = epitaphs;
-
 			foreach(GameObject obj in graveList) {
-				int increment = Mathf.RoundToInt(Random.Range (0.0f, graveEpitaphs.Count - 0.6f));
-				string greet = graveEpitaphs[increment].Replace('$', '\n');
+				int index = Mathf.RoundToInt(Random.Range (0.0f, epitaphs.Count - 0.6f));
+				string greet = epitaphs[index].Replace('$', '\n');
 				obj.GetComponentInChildren<TextMesh>().text = greet;
 			}
 		}
@@ -693,15 +684,12 @@ public class GameController : NetworkBehaviour {
 	void RpcEpitaphs() {
 
 		List <GameObject> graveList = new List <GameObject>();
-		List <string> graveEpitaphs = new List <string>(epitaphs);
 		graveList.AddRange(GameObject.FindGameObjectsWithTag("Grave"));
 
 		if(graveList.Count > 0) {
-			graveEpitaphs = epitaphs;
-
 			foreach(GameObject obj in graveList) {
-				int increment = Mathf.RoundToInt(Random.Range (0.0f, graveEpitaphs.Count - 0.6f));
-				string greet = graveEpitaphs[increment].Replace('$', '\n');
+				int index = Mathf.RoundToInt(Random.Range (0.0f, epitaphs.Count - 0.6f));
+				string greet = epitaphs[index].Replace('$', '\n');
 				obj.GetComponentInChildren<TextMesh>().text = greet;
 			}
 		}
